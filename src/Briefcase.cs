@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+
+namespace SmashBox
+{
+	/// <summary>
+	/// Saves and loads text files through Scribe, putting level files under a Levels folder.
+	/// </summary>
+	public class Briefcase
+	{
+		public static Briefcase Data = new Briefcase();
+
+		public void Save(string data, string name, string ext, BoolDelegate callback)
+		{
+			// Adds a dot and the extension only when one is given, so an empty ext saves the bare
+			// name.
+			Scribe.Write(data, (ext == "lvl" ? "Levels//" : "") + name + (ext == "" ? "" : "." + ext));
+			// Always reports success; write errors are not caught here.
+			callback(true);
+		}
+
+		public void Load(string name, string ext, StringDelegate callback)
+		{
+			if (callback != null)
+				callback(Scribe.Read((ext == "lvl" ? "Levels\\" : "") + name + (ext == "" ? "" : "." + ext)));
+		}
+
+		public void List(string ext, StringListDelegate callback)
+		{}
+	}
+}

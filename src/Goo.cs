@@ -1,0 +1,21 @@
+namespace SmashBox {
+  public class Goo : Terrain {
+    /// <summary>
+    /// Six jelly gibs are scattered over a 16x8 area inside the tile before the base destruction
+    /// runs.
+    /// </summary>
+    public override bool Destroy() {
+      for (int i = 0; i < 6; i++)
+        level.Add(new Gib(GibType.Jelly) { x = x + 8 + Core.random.Next(16), y = y + 4 + Core.random.Next(8) });
+
+      return base.Destroy();
+    }
+
+    public Goo() {
+      h = 16; z = 0.55f;
+      cel = 40;
+      texture = Data.items;
+      animation = "Goo Idle";
+    }
+  }
+}

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
 
 namespace SmashBox
@@ -25,7 +27,12 @@ namespace SmashBox
 				callback(Scribe.Read((ext == "lvl" ? "Levels\\" : "") + name + (ext == "" ? "" : "." + ext)));
 		}
 
+		/// <summary>
+		/// Hands the callback the paths of the level files saved under Levels, whatever the ext.
+		/// </summary>
 		public void List(string ext, StringListDelegate callback)
-		{}
+		{
+			callback(Directory.Exists("Levels/") ? Directory.GetFiles("Levels/", "*.lvl").ToList() : new List<string>());
+		}
 	}
 }

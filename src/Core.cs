@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using Briefcase;
 
 namespace SmashBox {
   public class Core : Microsoft.Xna.Framework.Game {
@@ -245,7 +244,7 @@ namespace SmashBox {
       editMenu.Close();
       testMenu.Close();
 
-      Transition.FadeOff();
+      Transition.FadeOff(null);
     }
 
     public static void ToCutscene() {

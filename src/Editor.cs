@@ -262,7 +262,7 @@ namespace SmashBox
             target is SteelInvisiBox ? 10 :
             target is BoomBox ? 11 :
             target is NitroBox ? 12 :
-            target is Player ? 13 :
+            target is Battery ? 13 :
             target is Jelly ? 14 :
             target is Spring ? 15 :
             target is Spikes ? 16 :
@@ -273,7 +273,7 @@ namespace SmashBox
             target is Lifter ? 21 :
             target is Ice ? 22 :
             target is Goo ? 23 :
-            target is Emblem ? 24 :
+            target is Plug ? 24 :
             0;
         }
         void Erase()

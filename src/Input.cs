@@ -5,10 +5,6 @@ using Microsoft.Xna.Framework.Input;
 
 namespace SmashBox
 {
-	public delegate void StringDelegate(string input);
-	public delegate void BoolDelegate(bool success);
-	public delegate void StringListDelegate(List<string> input);
-
 	/// <summary>
 	/// Polls keyboard and mouse once per frame and counts how many frames each key has been held.
 	/// </summary>

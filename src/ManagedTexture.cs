@@ -58,7 +58,19 @@ namespace SmashBox {
       Watch();
     }
 
-    public static void Watch() {}
+    /// <summary>
+    /// Starts once: the finder reports new PNGs and the watcher changed ones, and either rescans.
+    /// </summary>
+    public static void Watch() {
+      if (watcher != null || !Directory.Exists(WatchFolder))
+        return;
+      finder = new FileSystemWatcher(WatchFolder, "*.png");
+      finder.Created += (sender, e) => Scan();
+      finder.EnableRaisingEvents = true;
+      watcher = new FileSystemWatcher(WatchFolder, "*.png");
+      watcher.Changed += (sender, e) => Scan();
+      watcher.EnableRaisingEvents = true;
+    }
 
     /// <summary>
     /// Reloads from disk only the textures already in the cache; files in the folder that nobody

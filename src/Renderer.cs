@@ -101,6 +101,10 @@ namespace SmashBox
                 batch.End();
             batchStarted = false;
         }
+        public static void ColorBox(int x, int y, int w, int h, Color color)
+        {
+            ColorBox(x, y, w, h, color, 1);
+        }
         public static void ColorBox(int x, int y, int w, int h, Color color, float depth)
         {
             SpriteBatch.Draw(pixel, new Rectangle(x, y, w, h), new Rectangle(0, 0, 1, 1), color, 0, Vector2.Zero, SpriteEffects.None, depth);

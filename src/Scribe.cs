@@ -36,7 +36,7 @@ namespace SmashBox
             return text;
         }
         /// <summary>
-        /// Forward slashes are changed to backslashes. Any error returns an empty string instead of
+        /// Backslashes are changed to forward slashes. Any error returns an empty string instead of
         /// throwing.
         /// </summary>
         public static string Read(string path)
@@ -45,7 +45,7 @@ namespace SmashBox
             {
                 string contents = "";
 
-                StreamReader reader = new StreamReader((path).Replace('/', '\\'));
+                StreamReader reader = new StreamReader((path).Replace('\\', '/'));
                 contents = reader.ReadToEnd();
                 reader.Close();
 

@@ -23,8 +23,25 @@ namespace SmashBox
             this.ext = extension;
         }
 
+        /// <summary>
+        /// The watcher reports files with the extension as they are written or deleted, and the
+        /// finder watches the folder's parent for the folder itself being deleted.
+        /// </summary>
         public void Start()
         {
+            if (!Directory.Exists(folder))
+                return;
+            watcher = new FileSystemWatcher(folder, "*." + ext);
+            watcher.Created += (sender, e) => ItemAdded(e.FullPath);
+            watcher.Changed += (sender, e) => ItemAdded(e.FullPath);
+            watcher.Deleted += (sender, e) => ItemDeleted(e.FullPath);
+            watcher.EnableRaisingEvents = true;
+
+            string path = Path.GetFullPath(folder).TrimEnd('/', '\\');
+            finder = new FileSystemWatcher(Path.GetDirectoryName(path), Path.GetFileName(path));
+            finder.NotifyFilter = NotifyFilters.DirectoryName;
+            finder.Deleted += (sender, e) => FolderDeleted();
+            finder.EnableRaisingEvents = true;
         }
 
         public void Stop()

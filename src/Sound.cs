@@ -24,7 +24,16 @@ namespace SmashBox
         {
             SoundEffectInstance instance = effects[name].CreateInstance();
             instance.Volume = (float)Settings.sound;
-            instance.Play();
+            // With every voice busy the sound is dropped.
+            try
+            {
+                instance.Play();
+            }
+            catch (InstancePlayLimitException)
+            {
+                instance.Dispose();
+                return;
+            }
             playing.Add(instance);
         }
 

@@ -37,11 +37,11 @@ namespace SmashBox
             }
 
             Player player = level.Player;
-            if (powered && player.yv >= 0 && Overlaps(player.x, player.y + player.h, player.w, 2))
+            if (powered && Overlaps(player.x, player.y + player.h, player.w, 2))
             {
                 player.sprung = true;
                 // Holding jump launches higher still.
-                player.yv = GameControls.Jump ? -880 : -720;
+                player.yv = GameControls.Jump ? -800 : -680;
                 Sound.Play("large bounce");
                 animation.Start("Spring Bounce", 24);
             }

@@ -117,7 +117,7 @@ namespace SmashBox
             // Both buffers are write-only, so the GPU copies are filled once here and never read
             // back.
             vertexBuffer = new VertexBuffer(Renderer.GraphicsDevice, typeof(VertexPositionTexture), vertices.Length, BufferUsage.WriteOnly);
-            indexBuffer = new IndexBuffer(Renderer.GraphicsDevice, typeof(ushort), indices.Length, BufferUsage.WriteOnly);
+            indexBuffer = new IndexBuffer(Renderer.GraphicsDevice, IndexElementSize.SixteenBits, indices.Length, BufferUsage.WriteOnly);
 
             vertexBuffer.SetData(vertices);
             indexBuffer.SetData(indices);

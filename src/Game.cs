@@ -56,7 +56,7 @@ namespace SmashBox
 						Core.pauseMenu.Open("dead");
 				}
 				
-				if (level.isFinished)
+				if (level.isFinished && !IsFinalLevel)
 				{
 					if (Core.state == Core.State.Gameplay)
 					{

@@ -47,8 +47,8 @@ namespace SmashBox
             {
                 Entity choice = templates[(items ? 12 : 0) + i];
                 int cel = choice.RingCel(), columns = choice.texture.Width / 32;
-                int left = x + (int)(Math.Sin(i * Math.PI / 6) * 72 * scale) - size / 2;
-                int top = y - (int)(Math.Cos(i * Math.PI / 6) * 72 * scale) - size / 2;
+                int left = x + (int)(Math.Sin(i * Math.PI / 6) * 88 * scale) - size / 2;
+                int top = y - (int)(Math.Cos(i * Math.PI / 6) * 88 * scale) - size / 2;
                 if (i == target)
                     Renderer.ColorBox(left - size / 8, top - size / 8, size + size / 4, size + size / 4, Font.accentcolor, 0.5f);
                 Renderer.SpriteBatch.Draw(choice.texture, new Rectangle(left, top, size, size), new Rectangle(cel % columns * 32, cel / columns * 32, 32, 32),

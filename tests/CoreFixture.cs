@@ -34,12 +34,16 @@ namespace SmashBox.Tests
         }
 
         /// <summary>
-        /// Runs whole frames of the game loop, a sixtieth of a second each.
+        /// Runs whole frames of the game loop, a sixtieth of a second each: the reset keeps the
+        /// loop from catching up on the time the test itself took.
         /// </summary>
         public void Seconds(double seconds)
         {
             for (int i = 0; i < seconds * 60; i++)
+            {
+                Core.ResetElapsedTime();
                 Core.RunOneFrame();
+            }
         }
 
         public void Dispose()

@@ -59,13 +59,15 @@ namespace SmashBox {
     }
 
     /// <summary>
-    /// Starts once: the finder reports new PNGs and the watcher changed ones, and either rescans.
+    /// Starts once: the finder reports PNGs created or renamed into place and the watcher changed
+    /// ones, and either rescans.
     /// </summary>
     public static void Watch() {
       if (watcher != null || !Directory.Exists(WatchFolder))
         return;
       finder = new FileSystemWatcher(WatchFolder, "*.png");
       finder.Created += (sender, e) => Scan();
+      finder.Renamed += (sender, e) => Scan();
       finder.EnableRaisingEvents = true;
       watcher = new FileSystemWatcher(WatchFolder, "*.png");
       watcher.Changed += (sender, e) => Scan();

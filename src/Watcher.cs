@@ -24,7 +24,7 @@ namespace SmashBox
         }
 
         /// <summary>
-        /// The watcher reports files with the extension as they are written or deleted, and the
+        /// The watcher reports files with the extension as they are created or deleted, and the
         /// finder watches the folder's parent for the folder itself being deleted.
         /// </summary>
         public void Start()
@@ -33,7 +33,6 @@ namespace SmashBox
                 return;
             watcher = new FileSystemWatcher(folder, "*." + ext);
             watcher.Created += (sender, e) => ItemAdded(e.FullPath);
-            watcher.Changed += (sender, e) => ItemAdded(e.FullPath);
             watcher.Deleted += (sender, e) => ItemDeleted(e.FullPath);
             watcher.EnableRaisingEvents = true;
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using SmashBox;
 using Xunit;
 
@@ -35,7 +36,8 @@ namespace SmashBox.Tests
 
         /// <summary>
         /// Runs whole frames of the game loop, a sixtieth of a second each: the reset keeps the
-        /// loop from catching up on the time the test itself took.
+        /// loop from catching up on the time the test itself took. After each frame, as MonoGame's
+        /// own run loop does, the graphics work that other threads queued for this one is run.
         /// </summary>
         public void Seconds(double seconds)
         {
@@ -43,8 +45,12 @@ namespace SmashBox.Tests
             {
                 Core.ResetElapsedTime();
                 Core.RunOneFrame();
+                queued.Invoke(null, null);
             }
         }
+
+        static MethodInfo queued = typeof(Microsoft.Xna.Framework.Game).Assembly
+            .GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
 
         public void Dispose()
         {

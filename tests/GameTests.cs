@@ -99,14 +99,16 @@ namespace SmashBox.Tests
             Core.pauseMenu.Action("game continue");
             Assert.False(Core.pauseMenu.IsOpen);
 
-            // With no skips left an unwon stage cannot be skipped; a won one always can.
-            Progress.all.ForEach(p => p.skipped = false);
+            // Three stages marked skipped use up the three skips: an unwon stage then cannot be
+            // skipped, a won one always can.
             while (Progress.all.Count < 6)
                 Progress.all.Add(new Progress());
-            Progress.all.Take(3).ToList().ForEach(p => { p.skipped = true; p.wins = 0; p.secret = false; });
-            Progress.all.Skip(3).ToList().ForEach(p => { p.secret = false; p.wins = 0; });
-            Progress.all[1].skipped = false;
-            Progress.all[3].skipped = true;
+            for (int i = 0; i < 6; i++)
+            {
+                Progress.all[i].skipped = i == 0 || i == 2 || i == 3;
+                Progress.all[i].secret = false;
+                Progress.all[i].wins = 0;
+            }
             Game.Continue(1);
             fixture.Seconds(0.5);
             Core.pauseMenu.Action("game skip");

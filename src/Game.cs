@@ -65,6 +65,7 @@ namespace SmashBox
 					}
 					else
 					{
+						Core.StartTitle();
 						Core.ToTitle();
 						Core.mainMenu.Open("pick custom");
 					}

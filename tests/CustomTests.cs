@@ -56,6 +56,24 @@ namespace SmashBox.Tests
             fixture.Seconds(0.5);
             Assert.True(Core.mainMenu.IsOpen);
             Assert.True(Menus.Main["pick custom"].Active);
+            Assert.Equal(Core.State.Title, Core.state);
+
+            // Back is held for one frame with the keyboard's reading switched off, as Escape would.
+            Input input = Core.Instance.Components.OfType<Input>().Single();
+            input.Enabled = false;
+            try
+            {
+                GameControls.Back = true;
+                GameControls.BackTime = 1;
+                fixture.Seconds(1 / 60.0);
+            }
+            finally
+            {
+                input.Enabled = true;
+            }
+            fixture.Seconds(0.1);
+            Assert.False(Core.pauseMenu.IsOpen);
+            Assert.True(Menus.Main["root"].Active);
         }
 
         [Fact]

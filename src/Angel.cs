@@ -64,6 +64,8 @@ namespace SmashBox
 			
 			// One-texel cubes give a single flat reflection colour from every direction, so the
 			// environment map acts as a tint rather than a reflected scene.
+			// The previous draw's cubes are released before new ones are made.
+			if (cubemap != null) cubemap.Dispose();
 			cubemap = new TextureCube(Renderer.GraphicsDevice, 1, false, SurfaceFormat.Color);
 			Color[] cubeData = new Color[1] { Color.White };
 			cubemap.SetData<Color>(CubeMapFace.NegativeX, cubeData);
@@ -73,6 +75,7 @@ namespace SmashBox
 			cubemap.SetData<Color>(CubeMapFace.NegativeZ, cubeData);
 			cubemap.SetData<Color>(CubeMapFace.PositiveY, cubeData);
 			
+			if (blackcube != null) blackcube.Dispose();
 			blackcube = new TextureCube(Renderer.GraphicsDevice, 1, false, SurfaceFormat.Color);
 			Color[] blackcubeData = new Color[1] { Color.DarkRed };
 			blackcube.SetData<Color>(CubeMapFace.NegativeX, blackcubeData);

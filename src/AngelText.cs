@@ -62,7 +62,8 @@ namespace SmashBox
             Renderer.GraphicsDevice.SamplerStates[0] = SamplerState.AnisotropicWrap;
             model.CopyAbsoluteBoneTransformsTo(bones);
             // A one-pixel dark red cube map is rebuilt and filled on every draw and reflected into
-            // the text with the golden diffuse colour.
+            // the text with the golden diffuse colour; the previous one is released first.
+            if (cubemap != null) cubemap.Dispose();
             cubemap = new TextureCube(Renderer.GraphicsDevice, 1, false, SurfaceFormat.Color);
             Color[] colors = new Color[1] {
                 Color.DarkRed

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Microsoft.Xna.Framework;
 
@@ -54,15 +55,17 @@ namespace SmashBox
 					return (string)atom.value;
 				if (atom.value is List<Atom>)
 					return atom.Data();
-				return atom.value.ToString();
+				// Numbers are written with a dot whatever the system's culture, as they are read.
+				return Convert.ToString(atom.value, CultureInfo.InvariantCulture);
 			}
 			return "";
 		}
 
 		public static implicit operator double(Atom atom)
 		{
-			// Strings are parsed with double.Parse, so a non-numeric or null value throws.
-			return atom.value is double ? (double)atom.value : atom.value is int ? (int)atom.value : double.Parse((string)atom.value);
+			// Strings are parsed with double.Parse in the invariant culture, so a non-numeric or null
+			// value throws.
+			return atom.value is double ? (double)atom.value : atom.value is int ? (int)atom.value : double.Parse((string)atom.value, CultureInfo.InvariantCulture);
 		}
 
 		public static implicit operator bool(Atom atom)
@@ -159,11 +162,15 @@ namespace SmashBox
 					else if (atom.name != null && tokens.Count == 1)
 					{
 						// A name with nothing after it opens a block when the next line is
-						// indented differently.
-						if (depths.Count > i + 1 && depths[i + 1] != depth)
+						// indented deeper.
+						if (depths.Count > i + 1 && depths[i + 1] > depth)
 						{
 							i++;
 							atom = Atom.Parse(lines, depths, ref i);
+							// A block of one child comes back bare, so it is wrapped in a list
+							// as a block of several is.
+							if (atom.name != null || atom.compact || !(atom.value is List<Atom>))
+								atom = new Atom() { value = new List<Atom>() { atom } };
 							atom.name = tokens[0].Replace(":", "");
 							// Steps back one because the loop's i++ would otherwise skip the line
 							// that closed the block.
@@ -221,7 +228,7 @@ namespace SmashBox
 				int j = input.IndexOf(' ', i);
 				int k = input.IndexOf('"', i);
 				// A quote is only handled when it comes before the next space.
-				if (k < j && k > 0)
+				if (k < j && k >= 0)
 				{
 					int m = input.IndexOf('"', k + 1) - 1;
 					if (m < 0)
@@ -229,7 +236,7 @@ namespace SmashBox
 						tokens.Add(input.Substring(k + 1));
 						return tokens;
 					}
-					tokens.Add(input.Substring(k + 1, m - k + 2));
+					tokens.Add(input.Substring(k + 1, m - k));
 					if (m > 0) i = m + 3;
 					else return tokens;
 				}

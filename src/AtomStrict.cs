@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace SmashBox
@@ -49,8 +50,9 @@ namespace SmashBox
                 return (double)atom.value;
             if (atom.value is int)
                 return (int)atom.value;
-            // A value that is neither number nor string throws on the cast.
-            return double.Parse((string)atom.value);
+            // A value that is neither number nor string throws on the cast; text is read with a dot
+            // whatever the system's culture.
+            return double.Parse((string)atom.value, CultureInfo.InvariantCulture);
         }
         public static implicit operator bool(AtomStrict atom)
         {
@@ -80,8 +82,8 @@ namespace SmashBox
         public bool Has(string name)
         {
             // Matches children by name or by bare string value, so flag entries without a name can
-            // be found; a child holding a list throws on the string cast.
-            return List.Any(a => a.name == name || (string)a.value == name);
+            // be found; a child holding a list matches by name only.
+            return List.Any(a => a.name == name || a.value as string == name);
         }
         public bool HasValue(string name)
         {
@@ -230,7 +232,7 @@ namespace SmashBox
 
             if (depth >= 0)
                 return s + "\n";
-            return s.Substring(0, s.Length - 1);
+            return s.EndsWith("\n") ? s.Substring(0, s.Length - 1) : s;
         }
         private string CompactData(int depth)
         {

@@ -128,9 +128,8 @@ namespace SmashBox
 
             while (width < size)
             {
-                // Next takes an exclusive upper bound, so the last frame is never picked, and one
-                // frame only ever gives index 0.
-                int p = Core.random.Next(frames.Count - 1);
+                // Next takes an exclusive upper bound, so the count lets every frame be picked.
+                int p = Core.random.Next(frames.Count);
                 Rectangle f = frames[p];
 
                 segments.Add(p);

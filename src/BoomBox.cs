@@ -57,6 +57,9 @@ namespace SmashBox
 
 		void Explode()
 		{
+			// Spent: its own blast does not light it again, and the negative fuse removes it.
+			exploded = true;
+			fuse = -1;
 			Sound.Play("tnt");
 			Sound.Play("boxbreak");
 			level.Explode(x, y, false);

@@ -16,9 +16,8 @@ namespace SmashBox
 		{
 			// Adds a dot and the extension only when one is given, so an empty ext saves the bare
 			// name.
-			Scribe.Write(data, (ext == "lvl" ? "Levels//" : "") + name + (ext == "" ? "" : "." + ext));
-			// Always reports success; write errors are not caught here.
-			callback(true);
+			// Reports whether the write succeeded.
+			callback(Scribe.Write(data, (ext == "lvl" ? "Levels//" : "") + name + (ext == "" ? "" : "." + ext)));
 		}
 
 		public void Load(string name, string ext, StringDelegate callback)

@@ -67,9 +67,9 @@ namespace SmashBox
 			if (data != null && Core.StringIsBlank(data.name))
 				data.name = name;
 			
-			// A blank stored name is filled from the atom's own name and written back into the
-			// data.
-			if (Core.StringIsBlank((string)data["name"]))
+			// A blank or missing stored name is filled from the atom's own name and written back
+			// into the data.
+			if (!data.Has("name") || Core.StringIsBlank((string)data["name"]))
 			{
 				name = data.name;
 				data.Add("name", name);
@@ -77,7 +77,7 @@ namespace SmashBox
 			else
 				name = (string)data["name"];
 			
-			author = (string)data["author"];
+			author = data.Has("author") ? (string)data["author"] : "";
 			
 			loading = false;
 		}

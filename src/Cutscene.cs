@@ -94,9 +94,8 @@ namespace SmashBox
                     // Ok, go to the next cutscene.
 
                     wait = 0;
-                    // Later pages keep their carriage returns, unlike the first page, which has
-                    // them removed.
-                    this.typer.Start(queue.Pop());
+                    // Later pages have their carriage returns removed, as the first page has.
+                    this.typer.Start(queue.Pop().Replace("\r", ""));
                 }
             }
         }

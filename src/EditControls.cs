@@ -109,6 +109,11 @@ namespace SmashBox
         public void DoneText(IAsyncResult result)
         {
             string text = Guide.EndShowKeyboardInput(result);
+            // A cancelled keyboard gives no text and leaves the field as it was.
+            if (text == null)
+                return;
+            // Names and authors are cut to 24 characters, as typed ones are.
+            if (text.Length > 24) text = text.Substring(0, 24);
             if (description == "level name") typer.Start(Core.editor.level.name = text);
             if (description == "level author") typer.Start(Core.editor.level.author = text);
         }

@@ -224,7 +224,7 @@ namespace SmashBox
                 bool isSurface = template is Ice || template is Goo;
 
                 if (template is Emblem && !level.entities.Any(e => e is Emblem && e.Overlaps(x, y + template.offset, 32, template.h))
-                    || !isSurface && !level.entities.Any(e => !(e is Emblem) && e.Overlaps(x, y + template.offset, 32, template.h))
+                    || !isSurface && !(template is Emblem) && !level.entities.Any(e => !(e is Emblem) && e.Overlaps(x, y + template.offset, 32, template.h))
                     || isSurface && level.entities.Any(e => !(e is Ice || e is Goo) && e.x == x && e.y >= y - 2 && e.y <= y + 2)
                         && !level.entities.Any(e => (e is Ice || e is Goo) && e.Overlaps(x, y + template.offset, 32, template.h)))
                 {

@@ -29,7 +29,7 @@ namespace SmashBox
 		{
 			int r = v + amount;
 			// Moves toward target and stops there: 5.To(8, 2) gives 7, then 8, then stays at 8.
-			return target > v ? r > target ? target : r : r < target ? target : r;
+			return target > v ? r > target ? target : r : target < v ? r < target ? target : r : v;
 		}
 
 		public static float To(this float v, float target, float amount)

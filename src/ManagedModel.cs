@@ -68,14 +68,13 @@ namespace SmashBox
 
 
         /// <summary>
-        /// Strips both slash kinds and the extension; a name with no dot makes the last Substring
-        /// throw.
+        /// Strips both slash kinds and the extension; a name with no dot is kept whole.
         /// </summary>
         static string FileName(string path)
         {
             string name = path.Substring(path.LastIndexOf('/') + 1);
             name = name.Substring(name.LastIndexOf('\\') + 1);
-            return name.Substring(0, name.LastIndexOf('.'));
+            return name.LastIndexOf('.') < 0 ? name : name.Substring(0, name.LastIndexOf('.'));
         }
 
 

@@ -92,21 +92,20 @@ namespace SmashBox {
 
     /// <summary>
     /// Strips the directory (either slash style) and the extension, e.g. "Textures\\ice.png" gives
-    /// "ice". A name with no dot throws.
+    /// "ice". A name with no dot is kept whole.
     /// </summary>
     static string FileName(string path) {
       string p = path.Substring(path.LastIndexOf('/') + 1);
       p = p.Substring(p.LastIndexOf('\\') + 1);
-      return p.Substring(0, p.LastIndexOf('.'));
+      return p.LastIndexOf('.') < 0 ? p : p.Substring(0, p.LastIndexOf('.'));
     }
 
     private void LoadFromDisk() {
       // Any failure, such as a missing file or a bad image, leaves the texture unchanged, so the
       // content fallback or the previous texture stays in use.
       try {
-        FileStream fs = File.OpenRead(WatchFolder + '/' + filename + ".png");
-        texture = Texture2D.FromStream(Renderer.GraphicsDevice, fs).Premultiply();
-        fs.Close();
+        using (FileStream fs = File.OpenRead(WatchFolder + '/' + filename + ".png"))
+          texture = Texture2D.FromStream(Renderer.GraphicsDevice, fs).Premultiply();
       } catch {}
     }
 

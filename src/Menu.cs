@@ -123,7 +123,7 @@ namespace SmashBox
             DequeueLevelStamps();
 
             // If the selection has been erased!
-            if (!stamps[selection].enabled)
+            if (selection < stamps.Count && !stamps[selection].enabled)
                 selection++;
             selection = selection.Clamp(0, stamps.Count - 1);
 
@@ -352,6 +352,8 @@ namespace SmashBox
                 if (stamp is CustomLevelStamp && (stamp as CustomLevelStamp).name == CustomLevel.FriendlyName(path))
                 {
                     stamps.RemoveAt(i);
+                    // Input reads the selection before Update, so it is kept on the list here.
+                    selection = selection.Clamp(0, stamps.Count - 1);
                     return;
                 }
             }
@@ -363,6 +365,7 @@ namespace SmashBox
         private void RazeLevels()
         {
             stamps.RemoveAll(s => s is CustomLevelStamp);
+            selection = selection.Clamp(0, stamps.Count - 1);
         }
     }
 }

@@ -236,7 +236,7 @@ namespace SmashBox
                         selection++;
                     repeat = true;
 
-                    menu.controller.Option(name, selection);
+                    menu.controller.Option(name, selection.Clamp(0, options.Count - 1));
                 }
             }
 

@@ -49,9 +49,11 @@ namespace SmashBox
 		
 		public override void Update(GameTime time)
 		{
-			// A disconnected pad keeps its last read state instead of being reset.
+			// A disconnected pad is reset, so it holds nothing and Default passes it over.
 			if (GamePad.GetCapabilities(index).IsConnected)
 				state = GamePad.GetState(index);
+			else
+				state = new GamePadState();
 		}
 		
 		public bool Start	{ get { return state.Buttons.Start == ButtonState.Pressed; } }

@@ -90,10 +90,10 @@ namespace SmashBox
         }
         public static void RestartBatch(Effect effect, SpriteSortMode sortMode, BlendState blendState)
         {
-            // The sort mode and blend state arguments are not applied; only the effect is stored
-            // before the batch ends.
+            // The effect, sort mode and blend state are stored before the batch ends, so the next
+            // batch begins with them.
             if (blendState == null) blendState = BlendState.AlphaBlend;
-            spriteEffect = effect; EndBatch(); 
+            spriteEffect = effect; spriteSortMode = sortMode; spriteBlendState = blendState; EndBatch(); 
         }
         public static void EndBatch()
         {
@@ -131,7 +131,11 @@ namespace SmashBox
         {
             EndBatch();
             if (resolutionChanged)
+            {
+                // The target of the old size is released.
+                if (screenRender != null) screenRender.Dispose();
                 screenRender = new RenderTarget2D(GraphicsDevice, ScreenWidth, ScreenHeight, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
+            }
             resolutionChanged = false;
             GraphicsDevice.SetRenderTarget(screenRender);
         }

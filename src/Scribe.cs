@@ -57,17 +57,18 @@ namespace SmashBox
             }
         }
         /// <summary>
-        /// Write errors are ignored silently.
+        /// Write errors are not thrown; false tells of them.
         /// </summary>
-        public static void Write(string text, string path)
+        public static bool Write(string text, string path)
         {
             try
             {
                 StreamWriter writer = new StreamWriter(path);
                 writer.Write(text);
                 writer.Close();
+                return true;
             }
-            catch { }
+            catch { return false; }
         }
         /// <summary>
         /// lastFile is reused as the default name, so the next dialog opens on the last file used.
@@ -81,9 +82,8 @@ namespace SmashBox
             saveDialog.InitialDirectory = "//";
             saveDialog.Title = "Save Level";
             saveDialog.FileName = lastFile;
-            if (saveDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (saveDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK && Write(content, saveDialog.FileName))
             {
-                Write(content, saveDialog.FileName);
                 lastFile = saveDialog.FileName;
                 return true;
             }

@@ -95,15 +95,23 @@ namespace SmashBox.Tests
             string path = "Levels/watched.lvl";
             try
             {
-                File.Copy("Levels/sample.lvl", path);
+                // A level with no author line is listed and read when highlit.
+                File.WriteAllText(path, "name: watched\nwidth: 424\nBox 96 192\n");
                 Assert.True(Within(3, () => CustomLevel.filepaths.Contains(path)));
                 fixture.Seconds(0.1);
-                Assert.NotNull(Listed("pick custom", "watched"));
+                Menu menu = Menus.Main["pick custom"];
+                CustomLevelStamp watched = Listed("pick custom", "watched");
+                menu.selection = menu.stamps.IndexOf(watched);
+                fixture.Seconds(0.2);
+                Assert.NotNull(watched.data);
 
+                // Deleted while the last entry is highlit, the selection stays on the list.
+                menu.selection = menu.stamps.Count - 1;
                 File.Delete(path);
                 Assert.True(Within(3, () => !CustomLevel.filepaths.Contains(path)));
                 fixture.Seconds(0.1);
                 Assert.Null(Listed("pick custom", "watched"));
+                Assert.Equal(menu.stamps.Count - 1, menu.selection);
             }
             finally
             {

@@ -209,6 +209,11 @@ namespace SmashBox.Tests
                 editor.SaveDialog();
                 Assert.True(File.Exists(path + ".lvl"));
 
+                // A file that cannot be written is not kept as the last one saved.
+                Console.SetIn(new StringReader(Path.Combine(path, "level") + "\n"));
+                editor.SaveDialog();
+                Assert.Equal(path + ".lvl", Scribe.lastFile);
+
                 editor.New();
                 Console.SetIn(new StringReader(path + ".lvl\n"));
                 editor.LoadDialog();

@@ -21,6 +21,11 @@ namespace SmashBox.Tests
             Level level = Play.Level(new Box() { x = 40, y = 192 });
             Play.Punch(level);
             Assert.False(Play.Has<Box>(level));
+
+            // A punched BoomBox blasts at once and is gone: its own blast lights no second one.
+            Level boom = Play.Level(new BoomBox() { x = 40, y = 192 });
+            Play.Punch(boom, 0.05);
+            Assert.False(Play.Has<BoomBox>(boom));
         }
 
         [Fact]

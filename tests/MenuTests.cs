@@ -25,9 +25,14 @@ namespace SmashBox.Tests
         public void TuneSlidersAndOptionsAreSavedOnBackAndReadAtTheNextStart()
         {
             Core.mainMenu.Action("tune");
+            Settings.grid = true;
             fixture.Seconds(0.3);
             SliderStamp sound = (SliderStamp)Menus.Main["tune"].stamps[0];
             OptionStamp grid = (OptionStamp)Menus.Main["tune"].stamps[2];
+            // Left on the first option keeps it.
+            grid.Input(true, false, 0);
+            Assert.True(Settings.grid);
+            grid.Input(false, false, 0);
             Settings.sound = 1;
             Settings.grid = true;
             sound.Input(true, false, 0.25);

@@ -88,8 +88,8 @@ namespace SmashBox
         private static void DrawGrid()
         {
             // Horizontal offset that centres the 424-pixel-wide scaled image on the screen.
-            int xx = (int)(Renderer.ScreenWidth - 424 * Renderer.PixelScale) / 2;
-            Color c = new Color(0.24f, 0.32f, 1f, 0.12f); Color c2 = new Color(0.4f, 0.48f, 0.8f, 0.32f);
+            int left = (int)(Renderer.ScreenWidth - 424 * Renderer.PixelScale) / 2;
+            Color minorColor = new Color(0.24f, 0.32f, 1f, 0.12f); Color majorColor = new Color(0.4f, 0.48f, 0.8f, 0.32f);
             double gridScale = Renderer.PixelScale * 32;
             Renderer.EndBatch();
             // Grid colours have straight alpha, so the blend state is switched for this batch only
@@ -100,22 +100,22 @@ namespace SmashBox
             Rectangle zero = new Rectangle(0, 0, 1, 1);
             // Minor lines are a quarter tile apart, 8 pixels in game units; 28 of them cover 224
             // rows.
-            for (int i = 0; i < 28; i++) Renderer.SpriteBatch.Draw(Renderer.pixel, new Rectangle(xx, (int)(top + (i * gridScale / 4)), (int)width, 1), zero, c, 0, Vector2.Zero, SpriteEffects.None, 0.99f);
-            for (int i = 0; i < 8; i++) Renderer.SpriteBatch.Draw(Renderer.pixel, new Rectangle(xx, (int)(top + (i * gridScale)), (int)width, 1), zero, c2, 0, Vector2.Zero, SpriteEffects.None, 1f);
+            for (int i = 0; i < 28; i++) Renderer.SpriteBatch.Draw(Renderer.pixel, new Rectangle(left, (int)(top + (i * gridScale / 4)), (int)width, 1), zero, minorColor, 0, Vector2.Zero, SpriteEffects.None, 0.99f);
+            for (int i = 0; i < 8; i++) Renderer.SpriteBatch.Draw(Renderer.pixel, new Rectangle(left, (int)(top + (i * gridScale)), (int)width, 1), zero, majorColor, 0, Vector2.Zero, SpriteEffects.None, 1f);
             double pixelW = Renderer.PixelWidth * Renderer.PixelScale;
             for (int i = 0; i < 64; i++)
             {
                 // Vertical lines scroll with the ground step and are skipped outside the visible
                 // width.
-                double x = xx + (i * (gridScale * 0.25) - s);
-                if (x > xx && x < xx + pixelW)
-                    Renderer.SpriteBatch.Draw(Renderer.pixel, new Rectangle((int)x, top, 1, (int)height), zero, c, 0, Vector2.Zero, SpriteEffects.None, 0.99f);
+                double x = left + (i * (gridScale * 0.25) - s);
+                if (x > left && x < left + pixelW)
+                    Renderer.SpriteBatch.Draw(Renderer.pixel, new Rectangle((int)x, top, 1, (int)height), zero, minorColor, 0, Vector2.Zero, SpriteEffects.None, 0.99f);
             }
             for (int i = 0; i < 16; i++)
             {
-                double x = xx + (i * gridScale) - s;
-                if (x > xx && x < xx + pixelW)
-                    Renderer.SpriteBatch.Draw(Renderer.pixel, new Rectangle((int)x, top, 1, (int)height), zero, c2, 0, Vector2.Zero, SpriteEffects.None, 1f);
+                double x = left + (i * gridScale) - s;
+                if (x > left && x < left + pixelW)
+                    Renderer.SpriteBatch.Draw(Renderer.pixel, new Rectangle((int)x, top, 1, (int)height), zero, majorColor, 0, Vector2.Zero, SpriteEffects.None, 1f);
             }
             Renderer.EndBatch();
             Renderer.spriteBlendState = BlendState.AlphaBlend;

@@ -25,16 +25,16 @@ namespace SmashBox
 			x += Pad.Default.LS.X * d * 320;
 			y += Pad.Default.LS.Y * d * 320;
 					
-			int w = (int)(Input.MouseX / Renderer.PixelScale),
-			    h = (int)(Input.MouseY / Renderer.PixelScale);
+			int mouseX = (int)(Input.MouseX / Renderer.PixelScale),
+			    mouseY = (int)(Input.MouseY / Renderer.PixelScale);
 			// The mouse only takes over when it actually moves, so the stick keeps working while
 			// the mouse is still.
-			if (w != mx || h != my)
+			if (mouseX != mx || mouseY != my)
 			{
 				if (Input.MouseX >= 0 && Input.MouseY >= 0 && Input.MouseX <= Renderer.ScreenWidth && Input.MouseY <= Renderer.ScreenHeight)
 				{
-					x = mx = w;
-					y = my = h;
+					x = mx = mouseX;
+					y = my = mouseY;
 				}
 			}
 			

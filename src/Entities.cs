@@ -107,8 +107,8 @@ namespace SmashBox
         public override void Update(double d)
         {
             base.Update(d);
-            bool b = level.powers.Contains(trigger);
-            if (b)
+            bool powered = level.powers.Contains(trigger);
+            if (powered)
             {
                 if (up)
                 {
@@ -161,7 +161,7 @@ namespace SmashBox
                 yv = (up ? -64 : 64);
             }
             else yv = 0;
-            animation.Loop(!b ? "Platform Vertical Unpowered" : up ? "Platform Up" : "Platform Down");
+            animation.Loop(!powered ? "Platform Vertical Unpowered" : up ? "Platform Up" : "Platform Down");
         }
         public override bool Blocks(MovingEntity other, int x, int y)
         {

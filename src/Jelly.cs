@@ -36,13 +36,13 @@ namespace SmashBox
 			int count = 0;
 			Entity[] bucket = null;
 			level.GetBucket((int)x, ref count, ref bucket);
-			bool overworldBlock = false;
+			bool supported = false;
 			for (int i = 0; i < count; i++)
 				if (bucket[i].Overlaps(x, y + h, w, 1))
-					overworldBlock = true;
+					supported = true;
 			// Breaks apart when no entity lies directly below its bottom edge and it sits above y
 			// 224.
-			if (!overworldBlock && y + h < 224)
+			if (!supported && y + h < 224)
 				Destroy();
 
 			if (Overlaps(level.Player.x, level.Player.y + level.Player.h, level.Player.w, 2))

@@ -8,7 +8,7 @@ namespace SmashBox {
     public bool roof, leftwall, rightwall;
     public bool iced, wasIced;
 
-    protected bool bouncied;
+    protected bool onBouncyFloor;
     public Entity stuck;
     private bool findStucks;
 
@@ -280,7 +280,7 @@ namespace SmashBox {
     /// </summary>
     protected void FindSides() {
       bool foundBounce = false;
-      bouncied = false;
+      onBouncyFloor = false;
       floor = roof = leftwall = rightwall = false;
 
       for (int i = 0; i < nearCount; i++) {
@@ -291,9 +291,9 @@ namespace SmashBox {
                 if (e.Overlaps(x, y + h, w, 1))
                   if (e is Lifter || !(e is MovingEntity) || (e as MovingEntity).yv <= 0) {
                     if ((e is Jelly || e is Spring) && !foundBounce)
-                      bouncied = true;
+                      onBouncyFloor = true;
                     else {
-                      bouncied = false;
+                      onBouncyFloor = false;
                       foundBounce = true;
                     }
                     floor = true;

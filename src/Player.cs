@@ -28,7 +28,7 @@ namespace SmashBox
 
         private double punchCooler = 0;
 
-        private Animation tellyport;
+        private Animation teleport;
 
         public bool pushing = false;
         public double pushtimer = 0;
@@ -56,7 +56,7 @@ namespace SmashBox
 
             cel = 70;
 
-            tellyport = new Animation("Player Teleport") { fps = 30, looping = false };
+            teleport = new Animation("Player Teleport") { fps = 30, looping = false };
             animation = "Player Idle";
 
             texture = Data.munter;
@@ -90,7 +90,7 @@ namespace SmashBox
                 downjump = System.Math.Max(0, downjump - (yv * d));
 
             // Thud!
-            if (floor && !wasFloor && yv > 4 && !bouncied)
+            if (floor && !wasFloor && yv > 4 && !onBouncyFloor)
                 Sound.Play("player land");
 
             if (roof && !wasRoof)
@@ -99,7 +99,7 @@ namespace SmashBox
             wasFloor = floor;
             wasRoof = roof;
 
-            tellyport.Update(d);
+            teleport.Update(d);
         }
 
         /// <summary>
@@ -132,32 +132,32 @@ namespace SmashBox
         /// </summary>
         private bool IsStuck()
         {
-            bool left = false;
-            bool lefty = false;
-            bool right = false;
-            bool righty = false;
+            bool rightSolid = false;
+            bool leftSolid = false;
+            bool rightGoo = false;
+            bool leftGoo = false;
             for (int i = 0; i < nearCount; i++)
             {
                 Entity entity = near[i];
-                if (!righty && entity.Overlaps(x - 8, y + h, w, 1))
+                if (!leftGoo && entity.Overlaps(x - 8, y + h, w, 1))
                 {
                     if (entity is Goo)
-                        righty = true;
+                        leftGoo = true;
                     else if (entity.Blocks(this))
-                        lefty = true;
+                        leftSolid = true;
                 }
-                if (!right && entity.Overlaps(x + 8, y + h, w, 1))
+                if (!rightGoo && entity.Overlaps(x + 8, y + h, w, 1))
                 {
                     if (entity is Goo)
-                        right = true;
+                        rightGoo = true;
                     else if (entity.Blocks(this))
-                        left = true;
+                        rightSolid = true;
                 }
             }
-            if (righty && !(left && !right))
+            if (leftGoo && !(rightSolid && !rightGoo))
                 return true;
-            else if (right)
-                return !lefty ? true : righty;
+            else if (rightGoo)
+                return !leftSolid ? true : leftGoo;
             else
                 return false;
         }
@@ -334,7 +334,7 @@ namespace SmashBox
         /// </summary>
         public override void Draw()
         {
-            if (tellyport.finished)
+            if (teleport.finished)
             {
                 // The sprite sheet is laid out in 48 pixel cels, with as many columns as fit the
                 // texture width.
@@ -343,7 +343,7 @@ namespace SmashBox
             }
             else
             {
-                Renderer.SpriteBatch.Draw((Texture2D)Data.explosions, new Rectangle((int)x - level.camera - 24, (int)y - 24, 64, 64), new Rectangle((tellyport.cel % 8) * 64, (tellyport.cel / 8) * 64, 64, 64), Color.White, 0f, Vector2.Zero, flip ? SpriteEffects.FlipHorizontally : SpriteEffects.None, z);
+                Renderer.SpriteBatch.Draw((Texture2D)Data.explosions, new Rectangle((int)x - level.camera - 24, (int)y - 24, 64, 64), new Rectangle((teleport.cel % 8) * 64, (teleport.cel / 8) * 64, 64, 64), Color.White, 0f, Vector2.Zero, flip ? SpriteEffects.FlipHorizontally : SpriteEffects.None, z);
             }
 
             // Above the screen top, a marker from the sheet at row 288 is drawn mirrored downward

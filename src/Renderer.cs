@@ -177,8 +177,8 @@ namespace SmashBox
         public override void Update(double d)
         {
             base.Update(d);
-            bool b = level.powers.Contains(trigger);
-            if (b)
+            bool powered = level.powers.Contains(trigger);
+            if (powered)
             {
                 xv = (left ? -64 : 64);
                 // Turns around at walls or 4 pixels past either level edge.
@@ -192,7 +192,7 @@ namespace SmashBox
                 }
             }
             else xv = 0;
-            animation.Loop(!b ? "Platform Horizontal Unpowered" : left ? "Platform Left" : "Platform Right");
+            animation.Loop(!powered ? "Platform Horizontal Unpowered" : left ? "Platform Left" : "Platform Right");
 
         }
         public override bool Blocks(MovingEntity other, int x, int y)

@@ -23,8 +23,8 @@ namespace SmashBox
 		{
 			// The explicit cast through ManagedModel is what resolves the content name into a
 			// loaded Model.
-			font = (Model)(ManagedModel)"faFont";
-			model = (Model)(ManagedModel)"fa";
+			font = (ManagedModel)"faFont";
+			model = (ManagedModel)"fa";
 			bones = new Matrix[model.Bones.Count];
 			fontBones = new Matrix[font.Bones.Count];
 		}

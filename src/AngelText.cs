@@ -52,7 +52,7 @@ namespace SmashBox
         {
             // Scale grows with eased zoom to 0.9; tilt goes from +0.08 to -0.08 radians and the
             // text moves down 4.8 units as zoom goes from 0 to 1.
-            Matrix trans = Matrix.Multiply(Matrix.CreateScale(((float)zoom).EasedEnds(zoom) * 0.9f) * Matrix.CreateRotationX(((float)((zoom - 0.5) * 2)) * -0.08f), Matrix.CreateTranslation(-0.1f, 0f + (-4.8f * zoom), -2f));
+            Matrix trans = Matrix.Multiply(Matrix.CreateScale(zoom.EasedEnds(zoom) * 0.9f) * Matrix.CreateRotationX(((float)((zoom - 0.5) * 2)) * -0.08f), Matrix.CreateTranslation(-0.1f, 0f + (-4.8f * zoom), -2f));
             Matrix viewMatrix = Matrix.CreateLookAt(new Vector3(0, 0f, 10f), Vector3.Zero, Vector3.Up);
             Matrix projectionMatrix = Matrix.CreatePerspectiveFieldOfView(1f, Renderer.GraphicsDevice.Viewport.AspectRatio, 1f, 100000f);
             // Opaque blending with depth on, since 3D drawing needs a depth test that sprite

@@ -112,8 +112,7 @@ namespace SmashBox
 
                 if (c == '[')           // Array Start
                 {
-                    string al = text.Substring(i);
-                    string a = FindClosure(al);
+                    string a = FindClosure(text.Substring(i));
                     pair.value = Parse(a).List;
                     // Skips past the bracketed body and its closing bracket so scanning resumes
                     // after it.
@@ -190,8 +189,7 @@ namespace SmashBox
                     return "";
                 if (nesting == 0)
                 { // Closure: Append this to the current atom.
-                    string a = text.Substring(t + 1, i - (t + 2));
-                    return a;
+                    return text.Substring(t + 1, i - (t + 2));
                 }
             }
             return "";

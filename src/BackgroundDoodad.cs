@@ -25,7 +25,7 @@ namespace SmashBox
 			piece = atom["piece"];
 			x = atom["x"];
 			y = atom["y"];
-			texture = (ManagedTexture)(string)atom["texture"];
+			texture = (string)atom["texture"];
 			w = atom["width"];
 			h = atom["height"];
 			animation = new Animation((string)atom["idle"]);

@@ -124,7 +124,7 @@ namespace SmashBox
 
             effect = new BasicEffect(Renderer.GraphicsDevice);
             effect.TextureEnabled = true;
-            effect.Texture = (Texture2D)box;
+            effect.Texture = box;
         }
 
         public void Draw()

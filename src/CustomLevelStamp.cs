@@ -97,7 +97,7 @@ namespace SmashBox
 			Data.fontSmall.Draw(name, (int)position.X-2, (int)position.Y+4, Font.headcolor);
 			
 			if (Highlit && data != null)
-			Data.fontSmall.Draw((string)typer, (int)position.X-2, (int)position.Y+16, Font.textcolor);
+			Data.fontSmall.Draw(typer, (int)position.X-2, (int)position.Y+16, Font.textcolor);
 			
 			Renderer.EndBatch();
 		}

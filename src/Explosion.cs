@@ -47,7 +47,7 @@ namespace SmashBox
         {
             // The explosions sheet is read as 8 columns of 64 by 64 cels; cel 10 is at column 2,
             // row 1.
-            Renderer.SpriteBatch.Draw((Texture2D)Data.explosions, new Rectangle((int)x - level.camera - 32, (int)y - 32, 64, 64), new Rectangle((animation.cel % 8) * 64, (animation.cel / 8) * 64, 64, 64), Color.White, 0f, Vector2.One * 0.5f, flip ? SpriteEffects.FlipHorizontally : SpriteEffects.None, 0.8f);
+            Renderer.SpriteBatch.Draw(Data.explosions, new Rectangle((int)x - level.camera - 32, (int)y - 32, 64, 64), new Rectangle((animation.cel % 8) * 64, (animation.cel / 8) * 64, 64, 64), Color.White, 0f, Vector2.One * 0.5f, flip ? SpriteEffects.FlipHorizontally : SpriteEffects.None, 0.8f);
         }
     }
 }

@@ -46,9 +46,7 @@ namespace SmashBox
             // always pass.
             if (condition == "played")
             {
-                List<Progress> all = Progress.all;
-                int played = all.Count(l => l.time > 0);
-                return played > 0;
+                return Progress.all.Count(l => l.time > 0) > 0;
             }
 
             return true;
@@ -163,7 +161,7 @@ namespace SmashBox
             Renderer.EndBatch();
             Data.fontSmall.Draw(name, (int)position.X - 2, (int)position.Y + 4, Font.headcolor);
             if (Highlit)
-                Data.fontSmall.Draw((string)typer, (int)position.X - 2, (int)position.Y + 16, Font.textcolor);
+                Data.fontSmall.Draw(typer, (int)position.X - 2, (int)position.Y + 16, Font.textcolor);
             Renderer.EndBatch();
         }
 

@@ -339,17 +339,17 @@ namespace SmashBox
                 // The sprite sheet is laid out in 48 pixel cels, with as many columns as fit the
                 // texture width.
                 int columns = texture.Width / 48;
-                Renderer.SpriteBatch.Draw((Texture2D)texture, new Rectangle((int)x - level.camera - 16, (int)y - 16, 48, 48), new Rectangle((animation.cel % columns) * 48, (animation.cel / columns) * 48, 48, 48), Color.White, 0f, Vector2.Zero, flip ? SpriteEffects.FlipHorizontally : SpriteEffects.None, z);
+                Renderer.SpriteBatch.Draw(texture, new Rectangle((int)x - level.camera - 16, (int)y - 16, 48, 48), new Rectangle((animation.cel % columns) * 48, (animation.cel / columns) * 48, 48, 48), Color.White, 0f, Vector2.Zero, flip ? SpriteEffects.FlipHorizontally : SpriteEffects.None, z);
             }
             else
             {
-                Renderer.SpriteBatch.Draw((Texture2D)Data.explosions, new Rectangle((int)x - level.camera - 24, (int)y - 24, 64, 64), new Rectangle((teleport.cel % 8) * 64, (teleport.cel / 8) * 64, 64, 64), Color.White, 0f, Vector2.Zero, flip ? SpriteEffects.FlipHorizontally : SpriteEffects.None, z);
+                Renderer.SpriteBatch.Draw(Data.explosions, new Rectangle((int)x - level.camera - 24, (int)y - 24, 64, 64), new Rectangle((teleport.cel % 8) * 64, (teleport.cel / 8) * 64, 64, 64), Color.White, 0f, Vector2.Zero, flip ? SpriteEffects.FlipHorizontally : SpriteEffects.None, z);
             }
 
             // Above the screen top, a marker from the sheet at row 288 is drawn mirrored downward
             // so the player stays locatable.
             if (y < -16)
-                Renderer.SpriteBatch.Draw((Texture2D)texture, new Rectangle((int)x - level.camera - 16, -32 - (int)y, 48, 48), new Rectangle(0, 288, 48, 48), Color.White, 0f, Vector2.Zero, SpriteEffects.None, z);
+                Renderer.SpriteBatch.Draw(texture, new Rectangle((int)x - level.camera - 16, -32 - (int)y, 48, 48), new Rectangle(0, 288, 48, 48), Color.White, 0f, Vector2.Zero, SpriteEffects.None, z);
 
             // Show advanced debug output.
             if (Core.Debug)

@@ -24,7 +24,7 @@ namespace SmashBox
 		public override void DrawEdit()
 		{
 			// The editor always draws the open cel so the box is distinguishable from a solid one.
-			Renderer.DrawCel((Texture2D)Data.boxes, (int)x - level.camera, (int)y, 11, z);
+			Renderer.DrawCel(Data.boxes, (int)x - level.camera, (int)y, 11, z);
 		}
 
 		public override int RingCel()

@@ -24,8 +24,8 @@ namespace SmashBox
 		
 		public CustomLevelStamp()
 		{
-			normalSize = new Vector2(176, 16);
-			expandedSize = new Vector2(176, 40);
+			normalSize = new Vector2(DefaultWidth, 16);
+			expandedSize = new Vector2(DefaultWidth, 40);
 		}
 		
 		public override void Update(double d)
@@ -40,7 +40,7 @@ namespace SmashBox
 			
 			fadeStep = fadeStep.To(Highlit ? 1 : 0, d*3);
 			alpha = Extensions.EasedOut(0.8, fadeStep);
-			boxSize = new Vector2(Extensions.EasedOut(176f, fadeStep), Size.Y);
+			boxSize = new Vector2(Extensions.EasedOut(DefaultWidth, fadeStep), Size.Y);
 			
 			// This overrides the expanded height set in the constructor every frame.
 			expandedSize.Y = 30;

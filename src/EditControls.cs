@@ -48,8 +48,8 @@ namespace SmashBox
         public List<string> options = new List<string>();
         public TextInputStamp()
         {
-            normalSize = new Vector2(176, 16);
-            expandedSize = new Vector2(176, 32);
+            normalSize = new Vector2(DefaultWidth, 16);
+            expandedSize = new Vector2(DefaultWidth, 32);
             // Subscribes to the static key event; the handler stays for the life of the stamp.
             Keyboarder.AddKey += AddKey;
         }

@@ -133,7 +133,7 @@ namespace SmashBox
             erasetimer -= d;
             if (EditControls.PlaceEnd > 0)
                 level.width = (int)cursor.x + level.camera;
-            level.width = level.width.Clamp(424, 4096) / 8 * 8;
+            level.width = level.width.Clamp(424, Level.MaxWidth) / 8 * 8;
 
             // Placing the player is skipped while Ctrl is held, so shortcuts do not move the
             // player.

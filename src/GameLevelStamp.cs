@@ -21,8 +21,8 @@ namespace SmashBox
 		
 		public GameLevelStamp()
 		{
-			normalSize = new Vector2(176, 16);
-			expandedSize = new Vector2(176, 52);
+			normalSize = new Vector2(DefaultWidth, 16);
+			expandedSize = new Vector2(DefaultWidth, 52);
 		}
 		
 		public override void Update(double d)
@@ -33,7 +33,7 @@ namespace SmashBox
 			// third of a second, and both the backdrop opacity and width ease from it.
 			fadeStep = fadeStep.To(Highlit ? 1 : 0, d*3);
 			alpha = Extensions.EasedOut(0.8, fadeStep);
-			boxSize = new Vector2(Extensions.EasedOut(176, fadeStep), Size.Y);
+			boxSize = new Vector2(Extensions.EasedOut(DefaultWidth, fadeStep), Size.Y);
 			
 			base.Update(d);
 		}

@@ -14,7 +14,8 @@ namespace SmashBox
         /// Buckets are 32 pixels of level x each, starting 128 pixels left of 0, and each holds
         /// every entity within 96 pixels of it, the furthest any caller looks from its own x.
         /// </summary>
-        const int BucketWidth = 32, Reach = 96, Margin = 128, MaxWidth = 4096;
+        const int BucketWidth = 32, Reach = 96, Margin = 128;
+        public const int MaxWidth = 4096;
         static Entity[][] buckets;
         static int[] counts;
 

@@ -118,8 +118,8 @@ namespace SmashBox
 
         public TextStamp()
         {
-            normalSize = new Vector2(176, 16);
-            expandedSize = new Vector2(176, 32);
+            normalSize = new Vector2(DefaultWidth, 16);
+            expandedSize = new Vector2(DefaultWidth, 32);
         }
 
         public override void Update(double d)
@@ -129,7 +129,7 @@ namespace SmashBox
             fadeStep = fadeStep.To(Highlit ? 1 : 0, d * 3);
             alpha = 0.8.EasedOut(fadeStep);
 
-            boxSize = new Vector2(176f.EasedOut(fadeStep), Size.Y);
+            boxSize = new Vector2(DefaultWidth.EasedOut(fadeStep), Size.Y);
 
             // The skip entry rewrites its own label each frame from current progress. Custom
             // levels always show the not-skippable text.
@@ -183,8 +183,8 @@ namespace SmashBox
 
         public OptionStamp()
         {
-            normalSize = new Vector2(176, 16);
-            expandedSize = new Vector2(176, 32);
+            normalSize = new Vector2(DefaultWidth, 16);
+            expandedSize = new Vector2(DefaultWidth, 32);
         }
 
         public override void Update(double d)

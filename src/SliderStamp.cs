@@ -30,8 +30,8 @@ namespace SmashBox
         /// </summary>
         public SliderStamp()
         {
-            normalSize = new Vector2(176, 16);
-            expandedSize = new Vector2(176, 32);
+            normalSize = new Vector2(DefaultWidth, 16);
+            expandedSize = new Vector2(DefaultWidth, 32);
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace SmashBox
             // of a second either way.
             fadeStep = Extensions.To(fadeStep, Highlit ? 1 : 0, d * 3);
             alpha = Extensions.EasedOut(0.8, fadeStep);
-            boxSize = new Vector2(Extensions.EasedOut(176, fadeStep), Size.Y);
+            boxSize = new Vector2(Extensions.EasedOut(DefaultWidth, fadeStep), Size.Y);
 
             base.Update(d);
         }
